@@ -1,0 +1,5 @@
+/// <summary>
+/// Empty placeholder; holds no members.
+/// </summary>
+public class GameCenterSingleton {
+}
