@@ -555,10 +555,10 @@ public class Monster : MonoBehaviour
 				if (isTutorial)
 					yield break;
 			
-				// Gives the chew and belch 3.5 s to play before the round is failed.
+				// Gives the chew and belch 3.5 s to play before the round is won.
 				yield return new WaitForSeconds (3.5f);
 			
-				_control.StartCoroutine (_control.Fail ());
+				_control.StartCoroutine (_control.Win ());
 			}
 		}
 	}
