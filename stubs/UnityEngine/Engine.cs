@@ -92,6 +92,8 @@ namespace UnityEngine
 		/// </summary>
 		public static int memorySize = -1;
 
+		public static bool quitCalled { get { return Application.quitRequested; } }
+
 		public static void PressKey (KeyCode key) { Input.keys.Add(key); }
 		public static void PressButton (string name) { Input.buttons.Add(name); }
 		public static void SetAxis (string name, float value) { Input.axes[name] = value; }
