@@ -77,6 +77,8 @@ namespace UnityEngine
 			sceneBuilders.Add(builder);
 		}
 
+		public static string SceneName (int index) { return sceneNames[index]; }
+
 		public static void ClearScenes () {
 			sceneNames.Clear();
 			sceneBuilders.Clear();
