@@ -1,0 +1,222 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : LevelTest
+{
+	// Screen points that show no collider, on the right and left halves.
+	static void TapRight () { Click(600f, 100f); }
+	static void TapLeft () { Click(40f, 100f); }
+
+	[Fact]
+	public void First_tap_releases_the_creature_and_starts_the_countdown () {
+		Load("Act 1 1");
+		TapRight();
+		Wait(1.2f);
+		Assert.Equal(0f, Angle(), 1);
+		Assert.True(Find("Lurch").rigidbody.isKinematic);
+
+		TapRight();
+		Assert.False(Find("Lurch").rigidbody.isKinematic);
+		Wait(1f);
+		Assert.Matches(@"^1[34]\.\d$", Text("Score"));
+	}
+
+	[Fact]
+	public void Taps_on_either_half_turn_the_cage_in_eighth_turns () {
+		Play();
+		TapRight();
+		Assert.True(Find("Cage").audio.isPlaying);
+		Wait(3f);
+		Assert.Equal(315f, Angle(), 0);
+		TapLeft();
+		TapLeft();
+		Wait(3f);
+		Assert.Equal(45f, Angle(), 0);
+	}
+
+	[Fact]
+	public void Meat_bursts_into_chunks_adds_time_and_feeds_the_monster () {
+		Play();
+		TapRight();
+		Wait(1f);
+		float before = float.Parse(Text("Score"));
+		Touch("Lurch", "Meat");
+		Wait(0.4f);
+		Assert.False(Find("Meat").activeInHierarchy);
+		Assert.Equal(5, Active("MeatChunk(Clone)"));
+		Assert.Equal("default", Get<tk2dAnimatedSprite>("MeatSplatAnim").playing);
+		Assert.InRange(float.Parse(Text("Score")), before + 3f, before + 4f);
+		Assert.True(Get<Monster>("Monster").chewing);
+		Wait(2.8f);
+		Assert.InRange(Active("MeatChunk(Clone)"), 35, 42);
+	}
+
+	[Fact]
+	public void The_countdown_running_out_kills_the_creature () {
+		Play();
+		TapRight();
+		Wait(15.5f);
+		Assert.Equal("00.0", Text("Score"));
+		Assert.False(Find("Lurch").activeInHierarchy);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+	}
+
+	[Fact]
+	public void The_monster_swallowing_the_creature_wins_the_round () {
+		Play();
+		TapRight();
+		Swallow();
+		Wait(8f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		float score = float.Parse(Text("WinScore"));
+		Assert.Matches(@"^\d{5}$", Text("WinScore"));
+		Assert.InRange(score, 10.9f * 1200f, 11.1f * 1200f);
+		Assert.Equal(score, PlayerPrefs.GetFloat("Act 1 1highScore"), 0);
+		Assert.True(Get<tk2dSprite>("Star2").color.a >= 1f);
+		Assert.Equal(0f, Get<tk2dSprite>("Star3").color.a);
+	}
+
+	[Theory]
+	[InlineData(7000f, 1)]
+	[InlineData(11000f, 2)]
+	[InlineData(15000f, 3)]
+	public void Each_star_needs_its_score (float threshold, int stars) {
+		float t = TimeFor(threshold);
+		Assert.Equal(stars, StarsFor(t));
+		Host.Setup();
+		Assert.Equal(stars - 1, StarsFor(Previous(t)));
+	}
+
+	[Fact]
+	public void A_score_below_the_old_one_is_not_saved () {
+		PlayerPrefs.SetFloat("Act 1 1oldScore", 16000f);
+		Play().timeLeft = 13f;
+		Swallow();
+		Wait(6f);
+		Assert.False(PlayerPrefs.HasKey("Act 1 1highScore"));
+	}
+
+	[Fact]
+	public void After_the_round_a_second_outcome_does_nothing () {
+		Control control = Play();
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Win());
+		Wait(2f);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(0, Active("WinMenu(Clone)"));
+
+		Host.Setup();
+		control = Play();
+		Swallow();
+		Wait(4f);
+		control.StartCoroutine(control.Fail());
+		Wait(3f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		Assert.Equal(0, Active("LoseMenu(Clone)"));
+	}
+
+	static void Win () {
+		Swallow();
+		Wait(6f);
+	}
+
+	[Fact]
+	public void The_win_menu_buttons_go_on_retry_quit_and_share () {
+		Play();
+		Win();
+		Click("Facebook");
+		Click("Twitter");
+		Assert.Equal(2, Application.openedURLs.Count);
+		Assert.Contains("facebook", Application.openedURLs[0]);
+		Assert.Contains("twitter", Application.openedURLs[1]);
+		Click("WinNext");
+		Wait(1f);
+		Assert.Equal("Act 1 2", Scene);
+		Assert.Equal(0, Active("WinMenu(Clone)"));
+
+		Play("Act 1 2");
+		Win();
+		Click("WinRetry");
+		Wait(1f);
+		Assert.Equal("Act 1 2", Scene);
+
+		Play("Act 1 2");
+		Win();
+		Click("WinQuit");
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+
+	[Theory]
+	[InlineData(true, "EndScreen")]
+	[InlineData(false, "LevSelect")]
+	public void Next_after_an_acts_last_level_ends_the_game_once_three_acts_are_done (bool done, string scene) {
+		PlayerPrefs.SetFloat("Act 1 20highScore", 9000f);
+		PlayerPrefs.SetFloat("Act 2 20oldScore", 9000f);
+		if (done)
+			PlayerPrefs.SetFloat("Act 3 20highScore", 9000f);
+		Play("Act 1 20");
+		Win();
+		Click("WinNext");
+		Wait(1f);
+		Assert.Equal(scene, Scene);
+	}
+
+	[Fact]
+	public void The_lose_menu_retries_or_quits () {
+		Control control = Play();
+		control.StartCoroutine(control.Fail());
+		Wait(1.5f);
+		Click("LoseRetry");
+		Wait(1f);
+		Assert.Equal("Act 1 1", Scene);
+
+		control = Play();
+		control.StartCoroutine(control.Fail());
+		Wait(1.5f);
+		Click("LoseQuit");
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+
+	[Fact]
+	public void The_pause_button_stops_and_resumes_time_and_sound () {
+		Play();
+		TapRight();
+		AudioSource ambience = Find("LevelAmbience").audio;
+		ambience.Play();
+		Click("PauseButton");
+		Wait(0.5f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(ambience.isPlaying);
+		Assert.Equal(1f, Get<tk2dSprite>("PlayIcon").color.a);
+		string score = Text("Score");
+		Wait(1f);
+		Assert.Equal(score, Text("Score"));
+
+		Click("PauseButton");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(ambience.isPlaying);
+		Assert.Equal(1f, Get<tk2dSprite>("PauseIcon").color.a);
+	}
+
+	[Fact]
+	public void The_pause_menu_retries_or_quits () {
+		Play();
+		Click("PauseButton");
+		Wait(0.5f);
+		Click("Retry");
+		Wait(1f);
+		Assert.Equal("Act 1 1", Scene);
+		Assert.Equal(1f, Time.timeScale);
+
+		Play();
+		Click("PauseButton");
+		Wait(0.5f);
+		Click("Quit");
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+}

@@ -1,0 +1,271 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class LevelTests : LevelTest
+{
+	[Fact]
+	public void First_turn_releases_the_creature_and_starts_the_countdown () {
+		Load("Act 1 1");
+		Key(KeyCode.RightArrow);
+		Wait(1.2f);
+		Assert.Equal(0f, Angle(), 1);
+		Assert.True(Find("Lurch").rigidbody.isKinematic);
+		Assert.Equal("15.0", Text("Score"));
+
+		Key(KeyCode.RightArrow);
+		Assert.False(Find("Lurch").rigidbody.isKinematic);
+		Wait(1f);
+		Assert.Matches(@"^1[34]\.\d$", Text("Score"));
+	}
+
+	[Fact]
+	public void Arrows_and_shoulder_buttons_turn_the_cage_in_eighth_turns () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Assert.True(Find("Cage").audio.isPlaying);
+		Wait(3f);
+		Assert.Equal(315f, Angle(), 0);
+		Button("L1");
+		Button("L1");
+		Wait(3f);
+		Assert.Equal(45f, Angle(), 0);
+		Button("R1");
+		Wait(3f);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, Angle()), 0);
+	}
+
+	[Fact]
+	public void Meat_bursts_into_chunks_adds_time_and_feeds_the_monster () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Wait(1f);
+		float before = float.Parse(Text("Score"));
+		Touch("Lurch", "Meat");
+		Wait(0.4f);
+		Assert.False(Find("Meat").activeInHierarchy);
+		Assert.Equal(5, Active("MeatChunk(Clone)"));
+		Assert.True(Get<tk2dSpriteAnimator>("MeatSplatAnim").playing);
+		Assert.InRange(float.Parse(Text("Score")), before + 3f, before + 4f);
+
+		Wait(1.3f);
+		Assert.Equal(-100f, Get<GrunzelLegSegment>("MonsterLeg1")._speedTarget);
+		Wait(1.5f);
+		Assert.InRange(Active("MeatChunk(Clone)"), 35, 42);
+	}
+
+	[Fact]
+	public void A_blade_kills_the_creature_and_the_lose_menu_follows () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Touch("Lurch", "Blade");
+		Wait(0.3f);
+		Assert.False(Find("Lurch").activeInHierarchy);
+		Assert.Equal(0, Active("LoseMenu(Clone)"));
+		Wait(1f);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Contains(Text("LoseText"), new[] { "Try again!", "Keep trying!", "You lose!" });
+	}
+
+	[Fact]
+	public void A_bloodsucker_sucks_the_creature_in_and_the_lose_menu_follows () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Touch("Lurch", "Bloodsucker");
+		Wait(0.7f);
+		Assert.False(Find("Lurch").activeInHierarchy);
+		Wait(2f);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+	}
+
+	[Fact]
+	public void The_countdown_running_out_kills_the_creature () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Wait(15.5f);
+		Assert.Equal("00.0", Text("Score"));
+		Assert.False(Find("Lurch").activeInHierarchy);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+	}
+
+	[Fact]
+	public void The_monster_swallowing_the_creature_wins_the_round () {
+		Play();
+		Key(KeyCode.RightArrow);
+		Swallow();
+		Wait(8f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		float score = float.Parse(Text("WinScore"));
+		Assert.Matches(@"^\d{5}$", Text("WinScore"));
+		// The countdown runs on while the monster chews, 4 s in all.
+		Assert.InRange(score, 10.9f * 1200f, 11.1f * 1200f);
+		Assert.Equal(score, PlayerPrefs.GetFloat("Act 1 1highScore"), 0);
+		Assert.True(Get<tk2dSprite>("Star2").color.a >= 1f);
+		Assert.Equal(0f, Get<tk2dSprite>("Star3").color.a);
+	}
+
+	[Theory]
+	[InlineData(7000f, 1)]
+	[InlineData(11000f, 2)]
+	[InlineData(15000f, 3)]
+	public void Each_star_needs_its_score (float threshold, int stars) {
+		float t = TimeFor(threshold);
+		Assert.Equal(stars, StarsFor(t));
+		Host.Setup();
+		Assert.Equal(stars - 1, StarsFor(Previous(t)));
+	}
+
+	[Fact]
+	public void A_lower_score_does_not_replace_a_saved_one () {
+		PlayerPrefs.SetFloat("Act 1 1oldScore", 16000f);
+		Control control = Play();
+		control.timeLeft = 13f;
+		Swallow();
+		Wait(6f);
+		Assert.False(PlayerPrefs.HasKey("Act 1 1highScore"));
+
+		Host.Setup();
+		PlayerPrefs.SetFloat("Act 1 1highScore", 16000f);
+		control = Play();
+		control.timeLeft = 13f;
+		Swallow();
+		Wait(6f);
+		Assert.Equal(16000f, PlayerPrefs.GetFloat("Act 1 1highScore"));
+	}
+
+	[Fact]
+	public void After_the_round_a_second_outcome_does_nothing () {
+		Control control = Play();
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Win());
+		Wait(2f);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(0, Active("WinMenu(Clone)"));
+
+		Host.Setup();
+		control = Play();
+		Swallow();
+		Wait(4f);
+		control.StartCoroutine(control.Fail());
+		Wait(3f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		Assert.Equal(0, Active("LoseMenu(Clone)"));
+	}
+
+	/// <summary>
+	/// Wins the level, then steps to a button of the win menu (quit, retry, next from the left;
+	/// next is chosen at first) and presses it.
+	/// </summary>
+	static void Choose (int steps) {
+		Swallow();
+		Wait(6f);
+		for (int i = 0; i < steps; i++)
+			Key(KeyCode.RightArrow);
+		Key(KeyCode.Space);
+		Wait(1f);
+	}
+
+	[Fact]
+	public void The_win_menu_goes_to_the_next_level_retries_or_quits () {
+		Play();
+		Choose(0);
+		Assert.Equal("Act 1 2", Scene);
+		Assert.Equal(0, Active("WinMenu(Clone)"));
+
+		Play("Act 1 2");
+		Choose(2);
+		Assert.Equal("Act 1 2", Scene);
+
+		Play("Act 1 2");
+		Choose(1);
+		Assert.Equal("MainMenu", Scene);
+	}
+
+	[Fact]
+	public void The_pad_moves_the_win_menu_one_step_per_push () {
+		Play();
+		Swallow();
+		Wait(6f);
+		Engine.SetAxis("DPadHor", 1f);
+		Wait(0.5f);
+		Engine.SetAxis("DPadHor", 0f);
+		Engine.Step();
+		Button("A");
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+
+	[Theory]
+	[InlineData(true, "EndScreen")]
+	[InlineData(false, "LevSelect")]
+	public void Next_after_an_acts_last_level_ends_the_game_once_three_acts_are_done (bool done, string scene) {
+		PlayerPrefs.SetFloat("Act 1 20oldScore", 9000f);
+		PlayerPrefs.SetFloat("Act 2 20highScore", 9000f);
+		if (done)
+			PlayerPrefs.SetFloat("Act 3 20oldScore", 9000f);
+		Play("Act 1 20");
+		Choose(0);
+		Assert.Equal(scene, Scene);
+	}
+
+	[Fact]
+	public void The_lose_menu_retries_or_quits () {
+		Control control = Play();
+		control.StartCoroutine(control.Fail());
+		Wait(1.5f);
+		Key(KeyCode.Space);
+		Wait(1f);
+		Assert.Equal("Act 1 1", Scene);
+
+		control = Play();
+		control.StartCoroutine(control.Fail());
+		Wait(1.5f);
+		Key(KeyCode.LeftArrow);
+		Key(KeyCode.Space);
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+
+	[Fact]
+	public void Pause_stops_time_and_sound_and_resumes_them () {
+		Play();
+		Key(KeyCode.RightArrow);
+		AudioSource ambience = Find("LevelAmbience").audio;
+		ambience.Play();
+		Key(KeyCode.Escape);
+		Wait(0.5f);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.InRange(Find("PauseMenu").transform.position.x, 2.9f, 3.1f);
+		Assert.False(ambience.isPlaying);
+		string score = Text("Score");
+		Wait(1f);
+		Assert.Equal(score, Text("Score"));
+
+		Key(KeyCode.Escape);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(ambience.isPlaying);
+		Wait(0.5f);
+		Assert.NotEqual(score, Text("Score"));
+	}
+
+	[Fact]
+	public void The_pause_menu_retries_or_quits () {
+		Play();
+		Key(KeyCode.Escape);
+		Wait(0.5f);
+		Key(KeyCode.RightArrow);
+		Key(KeyCode.Space);
+		Wait(1f);
+		Assert.Equal("Act 1 1", Scene);
+		Assert.Equal(1f, Time.timeScale);
+
+		Play();
+		Button("start");
+		Wait(0.5f);
+		Key(KeyCode.LeftArrow);
+		Button("A");
+		Wait(1f);
+		Assert.Equal("MainMenu", Scene);
+	}
+}
