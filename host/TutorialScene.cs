@@ -20,15 +20,19 @@ static partial class Scenes
 		// The last page's creature comes first: the monster takes the first "b" it finds.
 		Lurch last = Creature("TutLurch8", cages[8], 0f, 0.3f, true, tut);
 		Monster(cages[8], 0f, -1.5f, true, false, tut);
+		// Pages 1 to 7 end when their creature dies: by the blade at the page's exit (tutMode 2),
+		// on page 4 by the bloodsucker's meal.
 		Lurch[] lurch = new Lurch[8];
-		for (int i = 1; i <= 7; i++)
-			lurch[i] = Creature("TutLurch" + i, cages[i], 0f, 0f, true, tut, i == 3 || i == 7 ? 2 : 1);
-		Meat("TutMeat", cages[2], 0.5f, 0f, true, time);
-		Blade("TutBlade3", cages[3], 0.5f, 0f);
+		for (int i = 1; i <= 7; i++) {
+			lurch[i] = Creature("TutLurch" + i, cages[i], 0f, 0f, true, tut, i == 4 ? 1 : 2);
+			if (i != 4)
+				Blade("TutBlade" + i, cages[i], -0.5f, -1f);
+		}
+		// Page 2 shows its own time, which the meat puts up; page 1's countdown keeps running.
+		Meat("TutMeat", cages[2], 0.5f, 0f, true, Text(Obj("TutMeatTime", cages[2], 0f, 1.2f), "10.5"));
 		Bloodsucker("TutBloodsucker", cages[4], 0.5f, 0f, true, tut, lurch[4]);
 		WoodBlock("TutWood", cages[5], 0.5f, 0f, true, lurch[5]);
 		Vortices("TutVortex", cages[6], 0.5f, 0f);
-		Blade("TutBlade7", cages[7], 0.5f, 0f);
 
 		GameObject menu = Obj("TutMenu", null, -1.6f, 2.6f);
 		GameObject play = Obj("TutPlay", cages[8], 3f, -2f);
