@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class SceneryTests : GameTest
+{
+	static List<Transform> Spawned (string prefab, bool active = true) {
+		List<Transform> found = new List<Transform>();
+		foreach (Transform c in Find("GameStuff").transform)
+			if (c.name == prefab + "(Clone)" && c.gameObject.activeSelf == active)
+				found.Add(c);
+		return found;
+	}
+
+	static float Z (string name) {
+		float z = Find(name).transform.localEulerAngles.z;
+		return z > 180f ? z - 360f : z;
+	}
+
+	[Fact]
+	public void Moving_the_camera_moves_each_layer_by_its_depth () {
+		Load("Act 1 1");
+		Wait(0.1f);
+		Transform cam = Camera.main.transform, far = Find("FarLayer").transform, near = Find("NearLayer").transform;
+		Vector3 farStart = far.position, nearStart = near.position;
+		cam.position += new Vector3(1f, 0.5f, 0f);
+		Engine.Step();
+		// Camera 20 from z = 0: a layer at z moves z / (z + 20) of the camera's move.
+		Assert.Equal(farStart + new Vector3(0.6f, 0.3f, 0f), far.position);
+		Assert.Equal(nearStart + new Vector3(1f, 0.5f, 0f) * (2f / 22f), near.position);
+	}
+
+	[Fact]
+	public void Clouds_drift_left_at_their_own_speed_and_wrap_to_the_right () {
+		Load("Act 1 1");
+		Transform c1 = Find("Cloud1").transform, c2 = Find("Cloud2").transform;
+		Engine.Step();
+		float x1 = c1.position.x, x2 = c2.position.x;
+		Wait(1f);
+		float v1 = x1 - c1.position.x, v2 = x2 - c2.position.x;
+		Assert.InRange(v1, 0.02f, 0.2f);
+		Assert.InRange(v2, 0.02f, 0.2f);
+		Assert.NotEqual(v1, v2, 3);
+		Assert.Equal(8f, c1.position.z);
+
+		c1.position = new Vector3(-4.75f, c1.position.y, c1.position.z);
+		Wait(2.1f);
+		Assert.InRange(c1.position.x, 5.6f - 0.2f * 2.1f, 5.6f);
+	}
+
+	[Fact]
+	public void LeafDrop_spawns_leaves_that_sway_down_and_return_to_the_pool_below () {
+		Load("MainMenu");
+		Wait(1f);
+		List<Transform> leaves = new List<Transform>();
+		for (int i = 1; i <= 4; i++)
+			leaves.AddRange(Spawned("Leaf" + i));
+		Assert.True(leaves.Count >= 3);
+		Transform leaf = leaves[0];
+		Vector3 start = leaf.position;
+		float angle = leaf.eulerAngles.z;
+		Wait(0.5f);
+		Assert.True(leaf.position.y < start.y);
+		Assert.NotEqual(start.x, leaf.position.x);
+		Assert.NotEqual(angle, leaf.eulerAngles.z);
+
+		// Below y -4 it goes back within one sway change (the drop soon reuses it).
+		leaf.position = new Vector3(leaf.position.x, -4.1f, leaf.position.z);
+		for (int i = 0; i < 26 && leaf.gameObject.activeSelf; i++)
+			Engine.Step();
+		Assert.False(leaf.gameObject.activeSelf);
+		Assert.Equal(Find("GameStuff").transform, leaf.parent);
+	}
+
+	[Fact]
+	public void MenuLetters_sway_around_their_start () {
+		Load("MainMenu");
+		Vector3 start = Find("Letter1").transform.localPosition;
+		float minX = 9f, maxX = -9f, minY = 9f, maxY = -9f;
+		for (int i = 0; i < 400; i++) {
+			Engine.Step();
+			Vector3 p = Find("Letter1").transform.localPosition;
+			minX = Math.Min(minX, p.x - start.x); maxX = Math.Max(maxX, p.x - start.x);
+			minY = Math.Min(minY, p.y - start.y); maxY = Math.Max(maxY, p.y - start.y);
+		}
+		Assert.InRange(minX, -0.0301f, -0.01f);
+		Assert.InRange(maxX, 0.01f, 0.0301f);
+		Assert.InRange(minY, -0.0501f, -0.02f);
+		Assert.InRange(maxY, 0.02f, 0.0501f);
+	}
+
+	[Fact]
+	public void Grass_sways_about_its_base_point () {
+		Load("Act 1 1");
+		Transform blade = Find("GrassBlade1").transform;
+		Vector3 basePoint = Find("GrassBase1").transform.position;
+		float reach = Vector3.Distance(blade.position, basePoint);
+		float min = 999f, max = -999f;
+		for (int i = 0; i < 300; i++) {
+			Engine.Step();
+			min = Math.Min(min, Z("GrassBlade1"));
+			max = Math.Max(max, Z("GrassBlade1"));
+			Assert.Equal(reach, Vector3.Distance(blade.position, basePoint), 3);
+		}
+		Assert.True(max - min > 2f, min + " .. " + max);
+	}
+
+	[Fact]
+	public void Monster_legs_and_feelers_swing_and_eat_with_the_monster () {
+		Load("Act 1 1");
+		Wait(1.5f);
+		float min = 999f, max = -999f, last = Z("MonsterLeg1"), fastest = 0f;
+		for (int i = 0; i < 500; i++) {
+			Engine.Step();
+			float z = Z("MonsterLeg1");
+			min = Math.Min(min, z); max = Math.Max(max, z);
+			fastest = Math.Max(fastest, Math.Abs(z - last));
+			last = z;
+		}
+		Assert.True(min < -15f && max > 15f, min + " .. " + max);
+		Assert.True(fastest < 0.5f);
+
+		// Meat makes the legs chew: a fast swing down to minRot.
+		Touch("Lurch", "Meat");
+		Wait(1.5f);
+		fastest = 0f;
+		for (int i = 0; i < 50; i++) {
+			Engine.Step();
+			float z = Z("MonsterLeg1");
+			fastest = Math.Max(fastest, last - z);
+			last = z;
+		}
+		Assert.True(fastest > 1f, "fastest " + fastest);
+
+		// Sat on: the feelers swing out and sway.
+		Wait(4f);
+		Touch("Lurch", "Seat");
+		Wait(2f);
+		Assert.InRange(Z("FeelerLeft1"), 24f, 36f);
+		float f = Z("FeelerRight2");
+		Wait(0.5f);
+		Assert.NotEqual(f, Z("FeelerRight2"));
+		// Swallowed: the legs swing fast up to maxRot, and after the chewing the feelers go in.
+		Touch("Lurch", "Monster");
+		fastest = 0f;
+		last = Z("MonsterLeg1");
+		for (int i = 0; i < 50; i++) {
+			Engine.Step();
+			float z = Z("MonsterLeg1");
+			fastest = Math.Max(fastest, z - last);
+			last = z;
+		}
+		Assert.True(fastest > 1f, "fastest " + fastest);
+		Wait(5f);
+		Assert.InRange(Z("FeelerLeft1"), -1f, 8f);
+	}
+
+	[Fact]
+	public void Pupils_follow_the_creature_within_their_radius_then_random_points () {
+		Load("Act 1 1");
+		Wait(2f);
+		Transform pupil = Find("MonsterPupil3").transform, eye = pupil.parent, lurch = Find("Lurch").transform;
+		Vector3 toLurch = Vector3.ClampMagnitude(lurch.position - eye.position, 0.2f);
+		Assert.Equal(0.2f, toLurch.magnitude, 3);
+		Assert.True(Vector3.Distance(pupil.position, eye.position + new Vector3(toLurch.x, toLurch.y, 0f)) < 0.01f);
+
+		Touch("Lurch", "Blade");
+		Wait(0.5f);
+		Assert.False(lurch.gameObject.activeInHierarchy);
+		Transform target = Find("MonsterEyeTarget").transform;
+		HashSet<Vector3> points = new HashSet<Vector3>();
+		float closest = 1f;
+		for (int i = 0; i < 300; i++) {
+			Engine.Step();
+			points.Add(target.position);
+			Vector3 to = Vector3.ClampMagnitude(target.position - eye.position, 0.2f);
+			closest = Math.Min(closest, Vector3.Distance(pupil.position, eye.position + new Vector3(to.x, to.y, 0f)));
+			Assert.True(Vector3.Distance(pupil.position, eye.position) < 0.2001f);
+		}
+		Assert.True(points.Count >= 3);
+		Assert.True(closest < 0.01f);
+	}
+
+	[Fact]
+	public void Vortex_shrinks_the_creature_moves_it_to_the_partner_and_regrows_it () {
+		Load("Act 1 1");
+		Wait(1.5f);
+		Transform lurch = Find("Lurch").transform;
+		Vortex a = Get<Vortex>("VortexA"), b = Get<Vortex>("VortexB");
+		Touch("Lurch", "VortexA");
+		Assert.False(a.open || b.open);
+		Wait(0.06f);
+		Assert.True(lurch.localScale.x < 1f);
+		Wait(0.06f);
+		Vector3 bPos = Find("VortexB").transform.position;
+		Assert.Equal(new Vector3(bPos.x, bPos.y, lurch.position.z), lurch.position);
+		Assert.True(lurch.localScale.x < 0.5f);
+		Assert.True(lurch.rigidbody.isKinematic);
+		Assert.False(b.open);
+		Wait(0.3f);
+		Assert.Equal(0.8f, lurch.localScale.x, 3);
+		Assert.False(lurch.rigidbody.isKinematic);
+		Assert.True(a.open && b.open);
+	}
+
+	[Fact]
+	public void Wood_breaks_into_parts_after_long_rubbing_while_the_spikes_come_out () {
+		Load("Act 1 1");
+		Wait(1.5f);
+		Transform spikes = Find("LurchSpikes").transform;
+		Touch("Lurch", "Wood");
+		Wait(0.4f);
+		Assert.Equal(1.35f, spikes.localScale.x, 3);
+		float angle = spikes.eulerAngles.z;
+		Engine.Step();
+		Assert.NotEqual(angle, spikes.eulerAngles.z);
+		Assert.True(Find("WoodBlock").activeSelf);
+
+		Wait(0.6f);
+		Assert.False(Find("WoodBlock").activeSelf);
+		Transform parts = Find("WoodParts(Clone)").transform;
+		Assert.True(parts.gameObject.activeSelf);
+		Assert.Equal(Find("WoodBlock").transform.position, parts.position);
+		Wait(2f);
+		Assert.Equal(1f, spikes.localScale.x, 3);
+	}
+
+	[Fact]
+	public void Splats_fade_and_go_back_to_the_pool_unless_told_not_to_fade () {
+		Load("Act 1 1");
+		Wait(1.5f);
+		Touch("Lurch", "Meat");
+		Wait(0.5f);
+		Transform splat = Assert.Single(Spawned("SmallSplat"));
+		tk2dAnimatedSprite sprite = splat.GetComponent<tk2dAnimatedSprite>();
+		Assert.Equal(0.8f, sprite.color.a, 3);
+		Wait(2.5f);
+		Assert.InRange(sprite.color.a, 0.05f, 0.7f);
+		Wait(1.5f);
+		Assert.False(splat.gameObject.activeSelf);
+
+		Touch("Lurch", "Blade");
+		Wait(5f);
+		List<Transform> kept = Spawned("SmallSplat");
+		Assert.Equal(3, kept.Count);
+		Assert.Contains(splat, kept);
+		foreach (Transform s in kept)
+			Assert.Equal(0.8f, s.GetComponent<tk2dAnimatedSprite>().color.a, 3);
+	}
+
+	[Fact]
+	public void Smoke_puff_goes_back_to_the_pool_after_its_wait_time () {
+		Load("Act 1 1");
+		GameObject puff = null;
+		for (int i = 0; i < 100 && puff == null; i++) {
+			Engine.Step();
+			puff = Engine.Find("SmokePuff(Clone)");
+		}
+		Assert.NotNull(puff);
+		Wait(0.9f);
+		Assert.True(puff.activeSelf);
+		Wait(0.2f);
+		Assert.False(puff.activeSelf);
+	}
+
+	[Fact]
+	public void Drips_spawn_from_the_pool_every_interval () {
+		Load("Act 1 1");
+		Engine.Step();
+		Assert.Single(Spawned("Drip"));
+		Wait(1f);
+		Assert.Equal(2, Spawned("Drip").Count);
+		Wait(1f);
+		List<Transform> drips = Spawned("Drip");
+		Assert.Equal(3, drips.Count);
+		Assert.All(drips, d => Assert.True(d.particleSystem.isPlaying));
+		Assert.Equal(Find("Drips").transform.position, drips[2].position);
+	}
+
+	[Fact]
+	public void Button_particles_play_on_spawn_and_stop_on_despawn () {
+		Load("MainMenu");
+		Engine.Step();
+		ParticleSystem p = Assert.Single(Spawned("ButtonParticles")).particleSystem;
+		Assert.True(p.isPlaying);
+		Wait(1f);
+		Key(KeyCode.Space);
+		Wait(2f);
+		Assert.Equal("Tutorial", Scene);
+		Assert.False(p.gameObject.activeSelf);
+		Assert.False(p.isPlaying);
+	}
+
+	[Fact]
+	public void Meat_chunks_fly_within_their_bounds_and_spin_once_told_which_way () {
+		Load("Act 1 1");
+		Wait(1.5f);
+		Touch("Lurch", "Meat");
+		Wait(0.3f);
+		List<Transform> meaty = Spawned("MeatChunk");
+		Assert.Equal(5, meaty.Count);
+		foreach (Transform c in meaty) {
+			Vector3 v = c.rigidbody.velocity;
+			Assert.InRange(v.x, -4f, 4f);
+			Assert.InRange(v.y, 2f, 8f);
+			float angle = c.eulerAngles.z;
+			Engine.Step();
+			Assert.Equal(angle, c.eulerAngles.z);
+		}
+
+		// The monster's blowhole spews more and sets each one's spin.
+		Wait(3f);
+		List<Transform> chunks = Spawned("MeatChunk");
+		chunks.RemoveAll(meaty.Contains);
+		Assert.InRange(chunks.Count, 30, 37);
+		foreach (Transform c in chunks) {
+			float angle = c.eulerAngles.z;
+			Engine.Step();
+			float turned = Mathf.DeltaAngle(angle, c.eulerAngles.z) / 0.02f;
+			Assert.InRange(Math.Abs(turned), 299f, 501f);
+			Assert.Equal(c.rigidbody.velocity.x < 0f, turned > 0f);
+		}
+	}
+
+	[Fact]
+	public void Load_blocker_sits_at_depth_minus_30 () {
+		Load("Act 1 1");
+		Engine.Step();
+		Assert.Equal(-30f, Find("LoadBlocker").transform.position.z);
+	}
+
+	[Theory]
+	[InlineData(4096, 67, 145)]
+	[InlineData(512, 0, 0)]
+	public void Webs_turn_their_strands_into_bodies_unless_memory_is_low (int memory, int web1, int web2) {
+		Engine.memorySize = memory;
+		Load("LevSelect");
+		Engine.Step();
+		Assert.Equal(web1, Bodies("Web1"));
+		Assert.Equal(web2, Bodies("Web2"));
+	}
+
+	static int Bodies (string web) {
+		int n = 0;
+		foreach (Rigidbody r in Find(web).transform.GetComponentsInChildren<Rigidbody>())
+			if (!r.isKinematic)
+				n++;
+		return n;
+	}
+}
