@@ -42,6 +42,7 @@ static partial class Scenes
 		GameObject bgm = Obj("BGM", null, 0f, 0f, 0f, "bgm");
 		Audio(bgm);
 		AudioSource ambience = Audio(Obj("Ambience", bgm), "ambience", 60f);
+		ambience.volume = 0f;
 		BGM music = Add<BGM>(bgm, "audPaused", Add<AudioPaused>(bgm), "ambience", ambience);
 		SetNumbered(music, "bg", 1, 8, i => Clip("bg" + i, 30f));
 

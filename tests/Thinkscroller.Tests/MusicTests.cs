@@ -31,6 +31,30 @@ public class MusicTests : GameTest
 	}
 
 	[Fact]
+	public void TurnOn_stores_the_choice_and_plays_the_music_again () {
+		Load("Splash");
+		BGM bgm = Get<BGM>("BGM");
+		bgm.TurnOff();
+		Wait(0.5f);
+		bgm.TurnOn();
+		Wait(0.5f);
+		Assert.Equal(1, PlayerPrefs.GetInt("GameMusic"));
+		Assert.True(Find("BGM").audio.isPlaying);
+	}
+
+	[Fact]
+	public void With_the_music_off_FadeIn_brings_in_only_the_ambience () {
+		PlayerPrefs.SetInt("GameMusic", 2);
+		Load("Splash");
+		Wait(5f);
+		Assert.Equal("MainMenu", Scene);
+		Assert.False(Find("BGM").audio.isPlaying);
+		AudioSource ambience = Find("Ambience").audio;
+		Assert.True(ambience.isPlaying);
+		Assert.InRange(ambience.volume, 0.35f, 0.361f);
+	}
+
+	[Fact]
 	public void After_the_eighth_track_the_first_comes_next () {
 		PlayerPrefs.SetInt("M", 7);
 		Load("Splash");
