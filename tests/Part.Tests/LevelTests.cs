@@ -5,27 +5,13 @@ using Xunit;
 public class LevelTests : LevelTest
 {
 	// Screen points that show no collider, on the right and left halves.
-	static void TapRight () { Click(600f, 100f); }
+	protected override void TurnRight () { Click(600f, 100f); }
 	static void TapLeft () { Click(40f, 100f); }
-
-	[Fact]
-	public void First_tap_releases_the_creature_and_starts_the_countdown () {
-		Load("Act 1 1");
-		TapRight();
-		Wait(1.2f);
-		Assert.Equal(0f, Angle(), 1);
-		Assert.True(Find("Lurch").rigidbody.isKinematic);
-
-		TapRight();
-		Assert.False(Find("Lurch").rigidbody.isKinematic);
-		Wait(1f);
-		Assert.Matches(@"^1[34]\.\d$", Text("Score"));
-	}
 
 	[Fact]
 	public void Taps_on_either_half_turn_the_cage_in_eighth_turns () {
 		Play();
-		TapRight();
+		TurnRight();
 		Assert.True(Find("Cage").audio.isPlaying);
 		Wait(3f);
 		Assert.Equal(315f, Angle(), 0);
@@ -38,7 +24,7 @@ public class LevelTests : LevelTest
 	[Fact]
 	public void Meat_bursts_into_chunks_adds_time_and_feeds_the_monster () {
 		Play();
-		TapRight();
+		TurnRight();
 		Wait(1f);
 		float before = float.Parse(Text("Score"));
 		Touch("Lurch", "Meat");
@@ -53,68 +39,12 @@ public class LevelTests : LevelTest
 	}
 
 	[Fact]
-	public void The_countdown_running_out_kills_the_creature () {
-		Play();
-		TapRight();
-		Wait(15.5f);
-		Assert.Equal("00.0", Text("Score"));
-		Assert.False(Find("Lurch").activeInHierarchy);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
-	}
-
-	[Fact]
-	public void The_monster_swallowing_the_creature_wins_the_round () {
-		Play();
-		TapRight();
-		Swallow();
-		Wait(8f);
-		Assert.Equal(1, Active("WinMenu(Clone)"));
-		float score = float.Parse(Text("WinScore"));
-		Assert.Matches(@"^\d{5}$", Text("WinScore"));
-		Assert.InRange(score, 10.9f * 1200f, 11.1f * 1200f);
-		Assert.Equal(score, PlayerPrefs.GetFloat("Act 1 1highScore"), 0);
-		Assert.True(Get<tk2dSprite>("Star2").color.a >= 1f);
-		Assert.Equal(0f, Get<tk2dSprite>("Star3").color.a);
-	}
-
-	[Theory]
-	[InlineData(7000f, 1)]
-	[InlineData(11000f, 2)]
-	[InlineData(15000f, 3)]
-	public void Each_star_needs_its_score (float threshold, int stars) {
-		float t = TimeFor(threshold);
-		Assert.Equal(stars, StarsFor(t));
-		Host.Setup();
-		Assert.Equal(stars - 1, StarsFor(Previous(t)));
-	}
-
-	[Fact]
 	public void A_score_below_the_old_one_is_not_saved () {
 		PlayerPrefs.SetFloat("Act 1 1oldScore", 16000f);
 		Play().timeLeft = 13f;
 		Swallow();
 		Wait(6f);
 		Assert.False(PlayerPrefs.HasKey("Act 1 1highScore"));
-	}
-
-	[Fact]
-	public void After_the_round_a_second_outcome_does_nothing () {
-		Control control = Play();
-		control.StartCoroutine(control.Fail());
-		control.StartCoroutine(control.Fail());
-		control.StartCoroutine(control.Win());
-		Wait(2f);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
-		Assert.Equal(0, Active("WinMenu(Clone)"));
-
-		Host.Setup();
-		control = Play();
-		Swallow();
-		Wait(4f);
-		control.StartCoroutine(control.Fail());
-		Wait(3f);
-		Assert.Equal(1, Active("WinMenu(Clone)"));
-		Assert.Equal(0, Active("LoseMenu(Clone)"));
 	}
 
 	static void Win () {
@@ -184,7 +114,7 @@ public class LevelTests : LevelTest
 	[Fact]
 	public void The_pause_button_stops_and_resumes_time_and_sound () {
 		Play();
-		TapRight();
+		TurnRight();
 		AudioSource ambience = Find("LevelAmbience").audio;
 		ambience.Play();
 		Click("PauseButton");

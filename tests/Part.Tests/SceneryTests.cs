@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class SceneryTests : GameTest
+public class SceneryTests : SceneryTest
 {
 	static List<Transform> Leaves () {
 		List<Transform> found = new List<Transform>();
@@ -76,28 +76,6 @@ public class SceneryTests : GameTest
 		Assert.InRange(maxX, 0.01f, 0.0301f);
 		Assert.InRange(minY, -0.0501f, -0.02f);
 		Assert.InRange(maxY, 0.02f, 0.0501f);
-	}
-
-	[Fact]
-	public void Vortex_shrinks_the_creature_moves_it_to_the_partner_and_regrows_it () {
-		Load("Act 1 1");
-		Wait(1.5f);
-		Transform lurch = Find("Lurch").transform;
-		Vortex a = Get<Vortex>("VortexA"), b = Get<Vortex>("VortexB");
-		Touch("Lurch", "VortexA");
-		Assert.False(a.open || b.open);
-		Wait(0.06f);
-		Assert.True(lurch.localScale.x < 1f);
-		Wait(0.06f);
-		Vector3 bPos = Find("VortexB").transform.position;
-		Assert.Equal(new Vector3(bPos.x, bPos.y, lurch.position.z), lurch.position);
-		Assert.True(lurch.localScale.x < 0.5f);
-		Assert.True(lurch.rigidbody.isKinematic);
-		Assert.False(b.open);
-		Wait(0.3f);
-		Assert.Equal(0.8f, lurch.localScale.x, 3);
-		Assert.False(lurch.rigidbody.isKinematic);
-		Assert.True(a.open && b.open);
 	}
 
 	[Fact]

@@ -1,12 +1,19 @@
 using System;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// What the level tests of both editions share: starting a level, the swallow that wins it,
-/// counting pooled instances, and the time left that a score needs.
+/// counting pooled instances, the time left that a score needs, and the tests whose steps are
+/// the same in both editions but for the turn. Each edition runs them on its own Control.
 /// </summary>
 public abstract class LevelTest : GameTest
 {
+	/// <summary>
+	/// The edition's input for one eighth turn to the right.
+	/// </summary>
+	protected abstract void TurnRight ();
+
 	/// <summary>
 	/// Loads a level and waits until the creature has faded in.
 	/// </summary>
@@ -61,5 +68,77 @@ public abstract class LevelTest : GameTest
 			if (Get<tk2dSprite>("Star" + i).color.a >= 1f)
 				stars++;
 		return stars;
+	}
+
+	[Fact]
+	public void First_turn_releases_the_creature_and_starts_the_countdown () {
+		Load("Act 1 1");
+		TurnRight();
+		Wait(1.2f);
+		Assert.Equal(0f, Angle(), 1);
+		Assert.True(Find("Lurch").rigidbody.isKinematic);
+		Assert.Equal("15.0", Text("Score"));
+
+		TurnRight();
+		Assert.False(Find("Lurch").rigidbody.isKinematic);
+		Wait(1f);
+		Assert.Matches(@"^1[34]\.\d$", Text("Score"));
+	}
+
+	[Fact]
+	public void The_countdown_running_out_kills_the_creature () {
+		Play();
+		TurnRight();
+		Wait(15.5f);
+		Assert.Equal("00.0", Text("Score"));
+		Assert.False(Find("Lurch").activeInHierarchy);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+	}
+
+	[Fact]
+	public void The_monster_swallowing_the_creature_wins_the_round () {
+		Play();
+		TurnRight();
+		Swallow();
+		Wait(8f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		float score = float.Parse(Text("WinScore"));
+		Assert.Matches(@"^\d{5}$", Text("WinScore"));
+		// The countdown runs on while the monster chews, 4 s in all.
+		Assert.InRange(score, 10.9f * 1200f, 11.1f * 1200f);
+		Assert.Equal(score, PlayerPrefs.GetFloat("Act 1 1highScore"), 0);
+		Assert.True(Get<tk2dSprite>("Star2").color.a >= 1f);
+		Assert.Equal(0f, Get<tk2dSprite>("Star3").color.a);
+	}
+
+	[Theory]
+	[InlineData(7000f, 1)]
+	[InlineData(11000f, 2)]
+	[InlineData(15000f, 3)]
+	public void Each_star_needs_its_score (float threshold, int stars) {
+		float t = TimeFor(threshold);
+		Assert.Equal(stars, StarsFor(t));
+		Host.Setup();
+		Assert.Equal(stars - 1, StarsFor(Previous(t)));
+	}
+
+	[Fact]
+	public void After_the_round_a_second_outcome_does_nothing () {
+		Control control = Play();
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Fail());
+		control.StartCoroutine(control.Win());
+		Wait(2f);
+		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(0, Active("WinMenu(Clone)"));
+
+		Host.Setup();
+		control = Play();
+		Swallow();
+		Wait(4f);
+		control.StartCoroutine(control.Fail());
+		Wait(3f);
+		Assert.Equal(1, Active("WinMenu(Clone)"));
+		Assert.Equal(0, Active("LoseMenu(Clone)"));
 	}
 }
