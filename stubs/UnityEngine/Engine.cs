@@ -516,7 +516,6 @@ namespace UnityEngine
 
 		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return delta; } }
-		public static float fixedDeltaTime { get { return Engine.FrameTime; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.realTime; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
 	}

@@ -261,8 +261,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine (string methodName) { Engine.StopCoroutines(this, methodName); }
-
-		public void StopAllCoroutines () { Engine.StopCoroutines(this, null); }
 	}
 
 	public class YieldInstruction { }

@@ -138,7 +138,6 @@ namespace UnityEngine
 
 		public bool IsSleeping () { return sleeping; }
 		public void WakeUp () { sleeping = false; }
-		public void Sleep () { sleeping = true; }
 
 		/// <summary>
 		/// A force applied over one physics step.

@@ -19,9 +19,6 @@ namespace UnityEngine
 		/// </summary>
 		public IEnumerator GetEnumerator () { return children.ToArray().GetEnumerator(); }
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild (int index) { return children[index]; }
-
 		public Transform root { get { return parentValue == null ? this : parentValue.root; } }
 
 		/// <summary>
