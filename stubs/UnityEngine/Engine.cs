@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly List<Object> destroyQueue = new List<Object>();
 		static readonly List<MonoBehaviour> awakeQueue = new List<MonoBehaviour>();
 		static readonly List<GameObject[]> contacts = new List<GameObject[]>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static readonly List<string> sceneNames = new List<string>();
 		static readonly List<Action> sceneBuilders = new List<Action>();
 		static bool loading, inFrame;
@@ -266,13 +266,18 @@ namespace UnityEngine
 			return any;
 		}
 
-		internal static List<T> FindAll<T> () where T : Component {
-			List<T> found = new List<T>();
+		internal static List<T> FindAll<T> () where T : Component { return FindAll(typeof(T)).ConvertAll(c => (T)c); }
+
+		/// <summary>
+		/// Components of that type on active objects.
+		/// </summary>
+		internal static List<Component> FindAll (Type type) {
+			List<Component> found = new List<Component>();
 			foreach (GameObject go in objects.ToArray())
 				if (go.activeInHierarchy)
 					foreach (Component c in go.components)
-						if (c is T && !c.destroyed)
-							found.Add((T)c);
+						if (type.IsInstanceOfType(c) && !c.destroyed)
+							found.Add(c);
 			return found;
 		}
 
@@ -286,8 +291,14 @@ namespace UnityEngine
 			if (mb == null)
 				return;
 			behaviours.Add(mb);
-			if (!c.go.activeInHierarchy)
-				return;
+			if (c.go.activeInHierarchy)
+				Wake(mb);
+		}
+
+		/// <summary>
+		/// Awake now, or once the scene being built is complete.
+		/// </summary>
+		static void Wake (MonoBehaviour mb) {
 			if (loading)
 				awakeQueue.Add(mb);
 			else
@@ -301,20 +312,18 @@ namespace UnityEngine
 			Call(mb, "Awake", null);
 		}
 
+		/// <summary>
+		/// An object became active (or moved under an active parent): its behaviours below wake.
+		/// </summary>
 		internal static void Activated (GameObject go) { AwakeTree(go.transform); }
-		internal static void Reparented (GameObject go) { if (go.activeInHierarchy) AwakeTree(go.transform); }
 
 		static void AwakeTree (Transform t) {
 			if (!t.go.activeInHierarchy)
 				return;
 			foreach (Component c in t.go.components.ToArray()) {
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb && !mb.awoken) {
-					if (loading)
-						awakeQueue.Add(mb);
-					else
-						Awake(mb);
-				}
+				if (mb && !mb.awoken)
+					Wake(mb);
 			}
 			foreach (Transform child in t)
 				AwakeTree(child);
@@ -365,7 +374,7 @@ namespace UnityEngine
 		/// Finds a method by name on any access level, walking the base classes.
 		/// </summary>
 		internal static MethodInfo FindMethod (Type type, string name, int parameters) {
-			string key = type.FullName + "." + name + "/" + parameters;
+			var key = (type, name, parameters);
 			MethodInfo found;
 			if (methods.TryGetValue(key, out found))
 				return found;

@@ -64,12 +64,7 @@ namespace UnityEngine
 		/// Components of that type on active objects, returned as an array of that element type.
 		/// </summary>
 		public static Object[] FindObjectsOfType (Type type) {
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in Engine.objects.ToArray())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (type.IsInstanceOfType(c))
-							found.Add(c);
+			List<Component> found = Engine.FindAll(type);
 			Array result = Array.CreateInstance(type, found.Count);
 			for (int i = 0; i < found.Count; i++)
 				result.SetValue(found[i], i);

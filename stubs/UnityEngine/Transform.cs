@@ -40,7 +40,7 @@ namespace UnityEngine
 				position = pos;
 				rotation = rot;
 				_localScale = value == null ? scale : Divide(scale, value.lossyScale);
-				Engine.Reparented(go);
+				Engine.Activated(go);
 			}
 		}
 
