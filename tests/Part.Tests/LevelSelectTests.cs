@@ -5,17 +5,7 @@ public class LevelSelectTests : LevelSelectTest
 {
 	[Fact]
 	public void Buttons_show_saved_scores_light_stars_at_the_limits_and_store_the_first_total () {
-		PlayerPrefs.SetFloat("Act 1 1oldScore", 6999f);
-		PlayerPrefs.SetFloat("Act 1 2oldScore", 7000f);
-		PlayerPrefs.SetFloat("Act 1 3oldScore", 11000f);
-		PlayerPrefs.SetFloat("Act 1 4oldScore", 15000f);
-		Open();
-		Assert.Equal("6999", Text("Act1Btn1Score"));
-		Assert.Equal("15000", Text("Act1Btn4Score"));
-		for (int n = 1; n <= 4; n++)
-			for (int s = 1; s <= 3; s++)
-				Assert.Equal(s <= n - 1 ? 1f : 0f, Alpha("Act1Btn" + n + "Star" + s));
-		Assert.Equal(6, Selector.totalStars);
+		ShowSavedScores();
 		Assert.Equal(6, PlayerPrefs.GetInt("TotalStars"));
 
 		// Only the first time: a later visit with more stars leaves it.

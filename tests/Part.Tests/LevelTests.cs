@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -30,12 +29,12 @@ public class LevelTests : LevelTest
 		Touch("Lurch", "Meat");
 		Wait(0.4f);
 		Assert.False(Find("Meat").activeInHierarchy);
-		Assert.Equal(5, Active("MeatChunk(Clone)"));
+		Assert.Equal(5, Spawned("MeatChunk").Count);
 		Assert.Equal("default", Get<tk2dAnimatedSprite>("MeatSplatAnim").playing);
 		Assert.InRange(float.Parse(Text("Score")), before + 3f, before + 4f);
 		Assert.True(Get<Monster>("Monster").chewing);
 		Wait(2.8f);
-		Assert.InRange(Active("MeatChunk(Clone)"), 35, 42);
+		Assert.InRange(Spawned("MeatChunk").Count, 35, 42);
 	}
 
 	[Fact]
@@ -64,7 +63,7 @@ public class LevelTests : LevelTest
 		Click("WinNext");
 		Wait(1f);
 		Assert.Equal("Act 1 2", Scene);
-		Assert.Equal(0, Active("WinMenu(Clone)"));
+		Assert.Equal(0, Spawned("WinMenu").Count);
 
 		Play("Act 1 2");
 		Win();

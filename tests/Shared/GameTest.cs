@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +32,17 @@ public abstract class GameTest : IDisposable
 		GameObject go = Engine.Find(name);
 		Assert.True(go != null, "no object named " + name);
 		return go;
+	}
+
+	/// <summary>
+	/// The pooled copies of a prefab under the pool holder, active ones or despawned ones.
+	/// </summary>
+	protected static List<Transform> Spawned (string prefab, bool active = true) {
+		List<Transform> found = new List<Transform>();
+		foreach (Transform c in Find("GameStuff").transform)
+			if (c.name == prefab + "(Clone)" && c.gameObject.activeSelf == active)
+				found.Add(c);
+		return found;
 	}
 
 	protected static T Get<T> (string name) where T : class { return Find(name).GetComponent<T>(); }

@@ -20,6 +20,24 @@ public abstract class LevelSelectTest : GameTest
 		Wait(seconds);
 	}
 
+	/// <summary>
+	/// Saved scores just under and at each star limit: the buttons show them, light 0 to 3
+	/// stars and add 6 stars to the selector's total.
+	/// </summary>
+	protected static void ShowSavedScores () {
+		PlayerPrefs.SetFloat("Act 1 1oldScore", 6999f);
+		PlayerPrefs.SetFloat("Act 1 2oldScore", 7000f);
+		PlayerPrefs.SetFloat("Act 1 3oldScore", 11000f);
+		PlayerPrefs.SetFloat("Act 1 4oldScore", 15000f);
+		Open();
+		Assert.Equal("6999", Text("Act1Btn1Score"));
+		Assert.Equal("15000", Text("Act1Btn4Score"));
+		for (int n = 1; n <= 4; n++)
+			for (int s = 1; s <= 3; s++)
+				Assert.Equal(s <= n - 1 ? 1f : 0f, Alpha("Act1Btn" + n + "Star" + s));
+		Assert.Equal(6, Selector.totalStars);
+	}
+
 	[Fact]
 	public void A_fresh_high_score_becomes_the_old_score_fades_in_its_stars_and_counts_up () {
 		PlayerPrefs.SetFloat("Act 1 2oldScore", 8000f);

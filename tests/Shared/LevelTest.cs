@@ -32,14 +32,6 @@ public abstract class LevelTest : GameTest
 		Touch("Lurch", "Monster");
 	}
 
-	protected static int Active (string name) {
-		int n = 0;
-		foreach (Transform t in Find("GameStuff").transform)
-			if (t.name == name && t.gameObject.activeSelf)
-				n++;
-		return n;
-	}
-
 	protected static float Angle () { return Find("Cage").transform.eulerAngles.z; }
 
 	protected static float Previous (float f) { return BitConverter.Int32BitsToSingle(BitConverter.SingleToInt32Bits(f) - 1); }
@@ -92,7 +84,7 @@ public abstract class LevelTest : GameTest
 		Wait(15.5f);
 		Assert.Equal("00.0", Text("Score"));
 		Assert.False(Find("Lurch").activeInHierarchy);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(1, Spawned("LoseMenu").Count);
 	}
 
 	[Fact]
@@ -101,7 +93,7 @@ public abstract class LevelTest : GameTest
 		TurnRight();
 		Swallow();
 		Wait(8f);
-		Assert.Equal(1, Active("WinMenu(Clone)"));
+		Assert.Equal(1, Spawned("WinMenu").Count);
 		float score = float.Parse(Text("WinScore"));
 		Assert.Matches(@"^\d{5}$", Text("WinScore"));
 		// The countdown runs on while the monster chews, 4 s in all.
@@ -129,8 +121,8 @@ public abstract class LevelTest : GameTest
 		control.StartCoroutine(control.Fail());
 		control.StartCoroutine(control.Win());
 		Wait(2f);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
-		Assert.Equal(0, Active("WinMenu(Clone)"));
+		Assert.Equal(1, Spawned("LoseMenu").Count);
+		Assert.Equal(0, Spawned("WinMenu").Count);
 
 		Host.Setup();
 		control = Play();
@@ -138,7 +130,7 @@ public abstract class LevelTest : GameTest
 		Wait(4f);
 		control.StartCoroutine(control.Fail());
 		Wait(3f);
-		Assert.Equal(1, Active("WinMenu(Clone)"));
-		Assert.Equal(0, Active("LoseMenu(Clone)"));
+		Assert.Equal(1, Spawned("WinMenu").Count);
+		Assert.Equal(0, Spawned("LoseMenu").Count);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -31,14 +30,14 @@ public class LevelTests : LevelTest
 		Touch("Lurch", "Meat");
 		Wait(0.4f);
 		Assert.False(Find("Meat").activeInHierarchy);
-		Assert.Equal(5, Active("MeatChunk(Clone)"));
+		Assert.Equal(5, Spawned("MeatChunk").Count);
 		Assert.True(Get<tk2dSpriteAnimator>("MeatSplatAnim").playing);
 		Assert.InRange(float.Parse(Text("Score")), before + 3f, before + 4f);
 
 		Wait(1.3f);
 		Assert.Equal(-100f, Get<GrunzelLegSegment>("MonsterLeg1")._speedTarget);
 		Wait(1.5f);
-		Assert.InRange(Active("MeatChunk(Clone)"), 35, 42);
+		Assert.InRange(Spawned("MeatChunk").Count, 35, 42);
 	}
 
 	[Fact]
@@ -48,9 +47,9 @@ public class LevelTests : LevelTest
 		Touch("Lurch", "Blade");
 		Wait(0.3f);
 		Assert.False(Find("Lurch").activeInHierarchy);
-		Assert.Equal(0, Active("LoseMenu(Clone)"));
+		Assert.Equal(0, Spawned("LoseMenu").Count);
 		Wait(1f);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(1, Spawned("LoseMenu").Count);
 		Assert.Contains(Text("LoseText"), new[] { "Try again!", "Keep trying!", "You lose!" });
 	}
 
@@ -62,7 +61,7 @@ public class LevelTests : LevelTest
 		Wait(0.7f);
 		Assert.False(Find("Lurch").activeInHierarchy);
 		Wait(2f);
-		Assert.Equal(1, Active("LoseMenu(Clone)"));
+		Assert.Equal(1, Spawned("LoseMenu").Count);
 	}
 
 	[Fact]
@@ -101,7 +100,7 @@ public class LevelTests : LevelTest
 		Play();
 		Choose(0);
 		Assert.Equal("Act 1 2", Scene);
-		Assert.Equal(0, Active("WinMenu(Clone)"));
+		Assert.Equal(0, Spawned("WinMenu").Count);
 
 		Play("Act 1 2");
 		Choose(2);
