@@ -10,8 +10,11 @@ static partial class Scenes
 	/// </summary>
 #if THINKSCROLLER
 	static readonly float[] worldPoints = { 3.35f, -1.97f, -7.15f, -12.34f };
+	const float column = 0.8f, buttonSize = 0.6f;
 #else
 	static readonly float[] worldPoints = { 3.48f, 0.149f, -3.017f, -6.219f };
+	// The worlds sit 3.17 units apart or more, so a grid of 5 columns must be narrower than that.
+	const float column = 0.6f, buttonSize = 0.5f;
 #endif
 
 	static void LevSelect () {
@@ -26,8 +29,8 @@ static partial class Scenes
 			GameObject world = Obj("Act " + act, worlds, -worldPoints[act - 1], 0f);
 			for (int n = 1; n <= 20; n++) {
 				string name = "Act" + act + "Btn" + n;
-				GameObject b = Obj(name, world, -1.6f + (n - 1) % 5 * 0.8f, 1.5f - (n - 1) / 5, 0f, "b");
-				Box(b, 0.6f);
+				GameObject b = Obj(name, world, (-2 + (n - 1) % 5) * column, 1.5f - (n - 1) / 5, 0f, "b");
+				Box(b, buttonSize);
 				LevelSelectorButton button = Add<LevelSelectorButton>(b, "scoreText", Text(Obj(name + "Score", b)),
 					"levelNum", Text(Obj(name + "Num", b), n.ToString()), "x", Obj(name + "Lock", b),
 					"levSelector", selector, "world", "Act " + act, "unlock", act == 1 && n == 1);

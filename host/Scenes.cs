@@ -5,25 +5,19 @@ using static Build;
 
 static partial class Scenes
 {
-	/// <summary>
-	/// The level scenes: world + " " + number, as LevelSelectorButton and Control name them. The
-	/// 20th of each act is its last level.
-	/// </summary>
-	public static readonly string[] Levels = {
-		"Act 1 1", "Act 1 2", "Act 1 20", "Act 2 1", "Act 2 2", "Act 2 20",
-		"Act 3 1", "Act 3 2", "Act 3 20", "Act 4 1", "Act 4 2", "Act 4 20"
-	};
-
 	public static void Register () {
 		Engine.ClearScenes();
 		Engine.RegisterScene("Splash", Splash);
 		Engine.RegisterScene("MainMenu", MainMenu);
 		Engine.RegisterScene("LevSelect", LevSelect);
 		Engine.RegisterScene("Tutorial", Tutorial);
-		foreach (string level in Levels) {
-			string name = level;
-			Engine.RegisterScene(name, () => Level(name));
-		}
+		// The level scenes: world + " " + number, as LevelSelectorButton and Control name them,
+		// 20 to each act; the 20th is the act's last level.
+		for (int act = 1; act <= 4; act++)
+			for (int n = 1; n <= 20; n++) {
+				string name = "Act " + act + " " + n;
+				Engine.RegisterScene(name, () => Level(name));
+			}
 		Engine.RegisterScene("EndScreen", EndScreen);
 		Engine.RegisterScene("Credits", Credits);
 #if THINKSCROLLER

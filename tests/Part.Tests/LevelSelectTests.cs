@@ -31,6 +31,7 @@ public class LevelSelectTests : LevelSelectTest
 
 	[Fact]
 	public void Clicks_on_the_arrows_wobble_them_and_switch_worlds () {
+		PlayerPrefs.SetFloat("Act 1 20oldScore", 100f);
 		Open();
 		Transform web1 = Find("Web1").transform, web2 = Find("Web2").transform;
 		Assert.Equal(2.78f, web1.position.y, 2);
@@ -51,6 +52,13 @@ public class LevelSelectTests : LevelSelectTest
 		Wait(4f);
 		Assert.Equal(3.48f, Find("Worlds").transform.position.x, 0.05f);
 		Assert.Equal(0f, Get<tk2dSprite>("ColorFilter").color.a, 3);
+
+		// On world 2, a tap at its first button chooses that button, not one of world 1.
+		Click("RightArrowCollider");
+		Wait(4f);
+		Click("Act2Btn1");
+		Wait(1.5f);
+		Assert.Equal("Act 2 1", Scene);
 	}
 
 	[Fact]

@@ -53,7 +53,7 @@ public class LevelTests : LevelTest
 
 	[Fact]
 	public void The_win_menu_buttons_go_on_retry_quit_and_share () {
-		Play();
+		Play("Act 1 2");
 		Win();
 		Click("Facebook");
 		Click("Twitter");
@@ -62,7 +62,7 @@ public class LevelTests : LevelTest
 		Assert.Contains("twitter", Application.openedURLs[1]);
 		Click("WinNext");
 		Wait(1f);
-		Assert.Equal("Act 1 2", Scene);
+		Assert.Equal("Act 1 3", Scene);
 		Assert.Equal(0, Spawned("WinMenu").Count);
 
 		Play("Act 1 2");

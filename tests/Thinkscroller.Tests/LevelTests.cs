@@ -97,9 +97,9 @@ public class LevelTests : LevelTest
 
 	[Fact]
 	public void The_win_menu_goes_to_the_next_level_retries_or_quits () {
-		Play();
+		Play("Act 1 2");
 		Choose(0);
-		Assert.Equal("Act 1 2", Scene);
+		Assert.Equal("Act 1 3", Scene);
 		Assert.Equal(0, Spawned("WinMenu").Count);
 
 		Play("Act 1 2");

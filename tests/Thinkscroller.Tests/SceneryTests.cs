@@ -121,6 +121,25 @@ public class SceneryTests : SceneryTest
 	}
 
 	[Fact]
+	public void In_the_main_menu_the_big_eye_looks_at_its_targets_in_turn () {
+		Load("MainMenu");
+		Transform pupil = Find("BigEyePupil").transform, eye = pupil.parent;
+		Transform[] targets = new Transform[4];
+		for (int t = 0; t < 4; t++)
+			targets[t] = Find("LookTarget" + (t + 1)).transform;
+		HashSet<int> seen = new HashSet<int>();
+		for (int i = 0; i < 600; i++) {
+			Engine.Step();
+			for (int t = 0; t < 4; t++) {
+				Vector3 to = Vector3.ClampMagnitude(targets[t].position - eye.position, 0.2f);
+				if (Vector3.Distance(pupil.position, eye.position + new Vector3(to.x, to.y, 0f)) < 0.01f)
+					seen.Add(t);
+			}
+		}
+		Assert.True(seen.Count >= 3);
+	}
+
+	[Fact]
 	public void Wood_breaks_into_parts_after_long_rubbing_while_the_spikes_come_out () {
 		Load("Act 1 1");
 		Wait(1.5f);
