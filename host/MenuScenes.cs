@@ -69,13 +69,14 @@ static partial class Scenes
 		GameObject[] targets = new GameObject[4];
 		for (int i = 0; i < 4; i++)
 			targets[i] = Obj("LookTarget" + (i + 1), null, i % 2 == 0 ? -2f : 2f, i < 2 ? 3f : -3f);
-		Eyes[] eyes = new Eyes[4];
-		for (int i = 0; i < 4; i++) {
-			GameObject ball = Obj(i == 0 ? "BigEye" : "SmallEye" + i, null, i == 0 ? 1.2f : 0.9f + i * 0.15f, i == 0 ? 0.8f : 0.4f);
-			eyes[i] = Add<Eyes>(Obj(ball.name + "Pupil", ball), "eye", ball, "lurch", targets[0], "blink", Anim(ball));
+		Eyes Eye (string name, float x, float y) {
+			GameObject ball = Obj(name, null, x, y);
+			return Add<Eyes>(Obj(name + "Pupil", ball), "eye", ball, "lurch", targets[0], "blink", Anim(ball));
 		}
-		Set(eyes[0], "isMainMenu", true, "isS1", true, "t1", targets[0], "t2", targets[1], "t3", targets[2], "t4", targets[3],
-			"s2", eyes[1], "s3", eyes[2], "s4", eyes[3]);
+		Eyes big = Eye("BigEye", 1.2f, 0.8f);
+		Set(big, "isMainMenu", true, "isS1", true);
+		SetNumbered(big, "t", 1, 4, i => targets[i - 1]);
+		SetNumbered(big, "s", 2, 4, i => Eye("SmallEye" + (i - 1), 0.75f + i * 0.15f, 0.4f));
 		Bloodsucker("MenuBloodsucker", null, -1.2f, 0.8f).mainMenu = true;
 	}
 
