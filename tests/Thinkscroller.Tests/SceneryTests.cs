@@ -94,6 +94,15 @@ public class SceneryTests : SceneryTest
 		Assert.InRange(Z("FeelerLeft1"), -1f, 8f);
 	}
 
+	/// <summary>
+	/// How far the pupil is from where it rests when its eye looks at the target: the eye's
+	/// centre plus the offset toward the target, capped at the radius 0.2.
+	/// </summary>
+	static float FromRest (Transform pupil, Vector3 target) {
+		Vector3 eye = pupil.parent.position, to = Vector3.ClampMagnitude(target - eye, 0.2f);
+		return Vector3.Distance(pupil.position, eye + new Vector3(to.x, to.y, 0f));
+	}
+
 	[Fact]
 	public void Pupils_follow_the_creature_within_their_radius_then_random_points () {
 		Load("Act 1 1");
@@ -101,7 +110,7 @@ public class SceneryTests : SceneryTest
 		Transform pupil = Find("MonsterPupil3").transform, eye = pupil.parent, lurch = Find("Lurch").transform;
 		Vector3 toLurch = Vector3.ClampMagnitude(lurch.position - eye.position, 0.2f);
 		Assert.Equal(0.2f, toLurch.magnitude, 3);
-		Assert.True(Vector3.Distance(pupil.position, eye.position + new Vector3(toLurch.x, toLurch.y, 0f)) < 0.01f);
+		Assert.True(FromRest(pupil, lurch.position) < 0.01f);
 
 		Touch("Lurch", "Blade");
 		Wait(0.5f);
@@ -112,8 +121,7 @@ public class SceneryTests : SceneryTest
 		for (int i = 0; i < 300; i++) {
 			Engine.Step();
 			points.Add(target.position);
-			Vector3 to = Vector3.ClampMagnitude(target.position - eye.position, 0.2f);
-			closest = Math.Min(closest, Vector3.Distance(pupil.position, eye.position + new Vector3(to.x, to.y, 0f)));
+			closest = Math.Min(closest, FromRest(pupil, target.position));
 			Assert.True(Vector3.Distance(pupil.position, eye.position) < 0.2001f);
 		}
 		Assert.True(points.Count >= 3);
@@ -123,18 +131,16 @@ public class SceneryTests : SceneryTest
 	[Fact]
 	public void In_the_main_menu_the_big_eye_looks_at_its_targets_in_turn () {
 		Load("MainMenu");
-		Transform pupil = Find("BigEyePupil").transform, eye = pupil.parent;
+		Transform pupil = Find("BigEyePupil").transform;
 		Transform[] targets = new Transform[4];
 		for (int t = 0; t < 4; t++)
 			targets[t] = Find("LookTarget" + (t + 1)).transform;
 		HashSet<int> seen = new HashSet<int>();
 		for (int i = 0; i < 600; i++) {
 			Engine.Step();
-			for (int t = 0; t < 4; t++) {
-				Vector3 to = Vector3.ClampMagnitude(targets[t].position - eye.position, 0.2f);
-				if (Vector3.Distance(pupil.position, eye.position + new Vector3(to.x, to.y, 0f)) < 0.01f)
+			for (int t = 0; t < 4; t++)
+				if (FromRest(pupil, targets[t].position) < 0.01f)
 					seen.Add(t);
-			}
 		}
 		Assert.True(seen.Count >= 3);
 	}
