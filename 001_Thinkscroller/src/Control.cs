@@ -803,21 +803,21 @@ public class Control : MonoBehaviour {
     }
 
     /// <summary>
-    /// Two phases: ease toward 3.5 while shakeEat lasts, about 0.1 s, then settle to 3.35. CageUp
+    /// Two phases: ease toward 1.8 while shakeEat lasts, about 0.1 s, then settle to 1.1. CageUp
     /// stops this by name and eases back to the start height.
     /// </summary>
     public IEnumerator CageDown() {
         shakeEat = true;
-        StartCoroutine(CloudsDown());
+        StartCoroutine("CloudsDown");
         StartCoroutine(ShakeEat());
 
-        float targ = 3.5f;
+        float targ = 1.8f;
         while (shakeEat) {
             cageT.position = Vector3.Lerp(cageT.position, new Vector3(cageT.position.x, targ, cageT.position.z), 2f * Time.deltaTime);
             yield return null;
         }
 
-        targ = 3.35f;
+        targ = 1.1f;
         while (cageT.position.y > targ) {
             cageT.position = Vector3.Lerp(cageT.position, new Vector3(cageT.position.x, targ, cageT.position.z), 3f * Time.deltaTime);
             yield return null;
@@ -959,8 +959,8 @@ public class Control : MonoBehaviour {
     }
 
     /// <summary>
-    /// The slide and sound run first. Time stops only after 0.25 s so the menu can start moving,
-    /// since the pause menu is moved by Update with deltaTime.
+    /// The slide and sound run first. Time stops only after 0.25 s, if still paused, so the menu can
+    /// start moving, since the pause menu is moved by Update with deltaTime.
     /// </summary>
     public IEnumerator Pause() {
         paused = true;
@@ -975,6 +975,9 @@ public class Control : MonoBehaviour {
         }
 
         yield return new WaitForSeconds(0.25f);
+        if (!paused) {
+            yield break;
+        }
         StartCoroutine(PauseSelection());
         Time.timeScale = 0f;
         iTween.Stop(cam.gameObject);

@@ -30,9 +30,10 @@ public class LeafDrop: MonoBehaviour
 			float newAlpha = Random.Range(0.1f, 0.8f);
 			tk2dSprite newSprite = lL.gameObject.GetComponent<tk2dSprite>();
 			// Both coroutines spawn the same prefabs, so a reused leaf may still carry the 0.3
-			// scale set by DropMini.
+			// scale and black tint set by DropMini.
 			newSprite.scale = new Vector3(1f, 1f, 1f);
-			newSprite.color = new Color(newSprite.color.r, newSprite.color.g, newSprite.color.b, newAlpha);
+			Color tint = rL.GetComponent<tk2dSprite>().color;
+			newSprite.color = new Color(tint.r, tint.g, tint.b, newAlpha);
 			yield return new WaitForSeconds(Random.Range(2f, 4f));	
 		}
 	}

@@ -18,6 +18,7 @@ public class Meaty : MonoBehaviour
     float speed = 10f;
     float xVal = 1.05f, yVal = 1.05f;
     bool moving = true;
+    bool hit;
 
     public bool isTutorial;
     public TextMesh tutTime;
@@ -38,12 +39,13 @@ public class Meaty : MonoBehaviour
 
     /// <summary>
     /// Runs as a coroutine so the 0.1 s delay can come before the shake; only objects tagged "b"
-    /// react.
+    /// react, and only the first hit bursts the piece.
     /// </summary>
     IEnumerator OnCollisionEnter(Collision other)
     {
-        if (other.gameObject.tag == "b")
+        if (other.gameObject.tag == "b" && !hit)
         {
+            hit = true;
             yield return new WaitForSeconds(0.1f);
             StartCoroutine(ShakeMeat(other.gameObject));
         }

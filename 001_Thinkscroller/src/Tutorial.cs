@@ -83,6 +83,7 @@ public class Tutorial : MonoBehaviour {
 	bool menuLoaded;
 	bool buttonIsPlay;
 	bool canPressPlayBtn;
+	bool startPressed;
 
 	DontDestroy dontDestroy;
 
@@ -144,10 +145,11 @@ public class Tutorial : MonoBehaviour {
 			if (Input.GetButtonDown("L1") || Input.GetKeyDown(KeyCode.LeftArrow)) {
 				Rot (halfScreenPoint - 1);
 			}
-			// Space or A only acts on the title page (0) and, once the play button has arrived, on
-			// the last page (8).
-			if (currPPos == 0) {
+			// Space or A only acts once on the title page (0) and, once the play button has arrived,
+			// on the last page (8).
+			if (currPPos == 0 && !startPressed) {
 				if (Input.GetButtonDown("A") || Input.GetKeyDown(KeyCode.Space)) {
+					startPressed = true;
 					StartCoroutine(Wobble(3));
 					StartCoroutine(NextPage(1));
 				}

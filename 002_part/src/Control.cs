@@ -863,7 +863,7 @@ public class Control : MonoBehaviour
 	public IEnumerator CageDown() // When Lurch steps on scale, get eaten
 	{
 		shakeEat = true; // First move Lurch up a little bit to simulate inertia
-		StartCoroutine(CloudsDown());
+		StartCoroutine("CloudsDown");
 		StartCoroutine(ShakeEat());
 		float targ = 1.8f;
 		while(shakeEat)
@@ -950,8 +950,8 @@ public class Control : MonoBehaviour
 	
 	/// <summary>
 	/// The time scale is zeroed only after a 0.25 s wait, so the button swap, the menu slide and
-	/// the music fade get time to run first. WaitForSeconds would never finish once time is
-	/// stopped.
+	/// the music fade get time to run first, and not at all if unpaused by then. WaitForSeconds
+	/// would never finish once time is stopped.
 	/// </summary>
 	IEnumerator Pause() // Pause the game
 	{
@@ -967,6 +967,8 @@ public class Control : MonoBehaviour
 			StartCoroutine(FadeBGM());
 		
 		yield return new WaitForSeconds(0.25f);
+		if(!paused)
+			yield break;
 		Time.timeScale = 0;
 		iTween.Stop(cam.gameObject);
 		

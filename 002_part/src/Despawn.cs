@@ -5,10 +5,10 @@ public class Despawn : MonoBehaviour {
 
 	public float waitTime;
 
-	IEnumerator Start () {
+	IEnumerator OnSpawned () {
 		yield return new WaitForSeconds(waitTime);
-		// Returns this object to the "GameStuff" pool after waitTime seconds instead of destroying
-		// it.
+		// Returns this object to the "GameStuff" pool waitTime seconds after each spawn instead of
+		// destroying it.
 		PoolManager.Pools["GameStuff"].Despawn(transform);
 	}
 }

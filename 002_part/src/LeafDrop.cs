@@ -45,7 +45,8 @@ public class LeafDrop : MonoBehaviour {
 			// DropMini.
 			newSprite.scale = new Vector3(1f, 1f, 1f);
 			// Keeps the prefab's tint and randomises only its opacity.
-			newSprite.color = new Color(newSprite.color.r, newSprite.color.g, newSprite.color.b, newAlpha);
+			Color tint = rL.GetComponent<tk2dSprite>().color;
+			newSprite.color = new Color(tint.r, tint.g, tint.b, newAlpha);
 			yield return new WaitForSeconds(Random.Range(2f, 4f));
 		}
 	}

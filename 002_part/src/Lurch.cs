@@ -305,10 +305,11 @@ public class Lurch : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds 50 per frame for as long as speedUp is true; SlowRotate clears the flag.
+	/// Sets speedUp and adds 50 per frame for as long as it is true; SlowRotate clears the flag.
 	/// </summary>
 	IEnumerator SpeedUp()
 	{
+		speedUp = true;
 		while(speedUp == true)
 		{
 			rotateSpeed += 50;
@@ -576,7 +577,7 @@ public class Lurch : MonoBehaviour
 			// Moves in z so the creature sits at a fixed depth relative to the monster.
 			t.position = new Vector3(t.position.x,t.position.y,-2.45f);
 			if(!isTutorial)
-				cScript.StartCoroutine(cScript.CageDown());
+				cScript.StartCoroutine("CageDown");
 			yield return new WaitForSeconds(0.3f);
 			AudioClip rSqueal = squeals[Random.Range(0,squeals.Length)];
 			aud.clip = rSqueal;

@@ -18,6 +18,7 @@ public class Meaty : MonoBehaviour
 	Control _control;
 	float speed = 10, xVal = 1.05f, yVal = 1.05f;
 	bool moving = true;
+	bool hit;
 	
 	void Start ()
 	{
@@ -39,7 +40,9 @@ public class Meaty : MonoBehaviour
 
 	IEnumerator OnCollisionEnter (Collision other)
 	{
-		if (other.gameObject.tag == "b") {
+		// Only the first hit wobbles and bursts the meat.
+		if (other.gameObject.tag == "b" && !hit) {
+			hit = true;
 			// Waits 0.1 s after contact before the wobble starts.
 			yield return new WaitForSeconds(0.1f);
 			StartCoroutine (ShakeMeat (other.gameObject));

@@ -248,8 +248,8 @@ public class Monster : MonoBehaviour
 
 	public IEnumerator GrassUp ()
 	{
-		// A string-based StopCoroutine only stops coroutines started by name; GrassDown is started
-		// with an IEnumerator elsewhere.
+		// A string-based StopCoroutine only stops coroutines started by name, so StartSeq starts
+		// GrassDown by name.
 		StopCoroutine ("GrassDown");
 
 		while (grass.position.y < origGrassPos) {
@@ -498,7 +498,7 @@ public class Monster : MonoBehaviour
 			_right.StartCoroutine (_right.ChildrenOut ());
 		}
 		
-		StartCoroutine (GrassDown ());
+		StartCoroutine ("GrassDown");
 		eatingLurk = true;
 		StartCoroutine (MoveMonsterY ());
 		nextPoint = topPoint;

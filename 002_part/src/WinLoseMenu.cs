@@ -140,14 +140,18 @@ public class WinLoseMenu : MonoBehaviour
 			// springy overshoot rather than jumps.
 			scoreT.localScale = Vector3.Lerp(scoreT.localScale, new Vector3(xVal, yVal, 1), speed * Time.deltaTime);
 		}
-		quitT.localScale = Vector3.Lerp(quitT.localScale, new Vector3(xValQ, yValQ, 1), speed * Time.deltaTime);
-		retryT.localScale = Vector3.Lerp(retryT.localScale, new Vector3(xValR, yValR, 1), speed * Time.deltaTime);
+		// The chosen button is left to Chose.
+		if (targ != quitT)
+			quitT.localScale = Vector3.Lerp(quitT.localScale, new Vector3(xValQ, yValQ, 1), speed * Time.deltaTime);
+		if (targ != retryT)
+			retryT.localScale = Vector3.Lerp(retryT.localScale, new Vector3(xValR, yValR, 1), speed * Time.deltaTime);
 
 		if (isWin)
 		{
 			fb.localScale = Vector3.Lerp(fb.localScale, new Vector3(xValF, yValF, 1), speed * Time.deltaTime);
 			tw.localScale = Vector3.Lerp(tw.localScale, new Vector3(xValT, yValT, 1), speed * Time.deltaTime);
-			nextT.localScale = Vector3.Lerp(nextT.localScale, new Vector3(xValN, yValN, 1), speed * Time.deltaTime);
+			if (targ != nextT)
+				nextT.localScale = Vector3.Lerp(nextT.localScale, new Vector3(xValN, yValN, 1), speed * Time.deltaTime);
 		}
 	}
 

@@ -27,6 +27,9 @@ public class LevelTests : LevelTest
 		Wait(1f);
 		float before = float.Parse(Text("Score"));
 		Touch("Lurch", "Meat");
+		// A bounce that touches it again before it bursts does not burst it twice.
+		Part("Lurch", "Meat");
+		Touch("Lurch", "Meat");
 		Wait(0.4f);
 		Assert.False(Find("Meat").activeInHierarchy);
 		Assert.Equal(5, Spawned("MeatChunk").Count);
@@ -129,6 +132,13 @@ public class LevelTests : LevelTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(ambience.isPlaying);
 		Assert.Equal(1f, Get<tk2dSprite>("PauseIcon").color.a);
+
+		// Resuming before time stops, a quarter second in, keeps it running.
+		Click("PauseButton");
+		Wait(0.1f);
+		Click("PauseButton");
+		Wait(0.5f);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

@@ -90,9 +90,16 @@ public abstract class LevelTest : GameTest
 	[Fact]
 	public void The_monster_swallowing_the_creature_wins_the_round () {
 		Play();
+		Transform cage = Find("Cage").transform, clouds = Find("Clouds").transform, grass = Find("MonsterGrass").transform;
+		float cageY = cage.position.y, cloudsY = clouds.position.y, grassY = grass.position.y;
 		TurnRight();
 		Swallow();
+		Assert.True(cage.position.y < cageY - 0.2f);
 		Wait(8f);
+		// Cage, clouds and grass go back up once the monster has eaten.
+		Assert.Equal(cageY, cage.position.y, 0.1f);
+		Assert.Equal(cloudsY, clouds.position.y, 0.1f);
+		Assert.Equal(grassY, grass.position.y, 0.1f);
 		Assert.Equal(1, Spawned("WinMenu").Count);
 		float score = float.Parse(Text("WinScore"));
 		Assert.Matches(@"^\d{5}$", Text("WinScore"));

@@ -79,6 +79,14 @@ public abstract class SceneryTest : GameTest
 			Engine.Step();
 		Assert.False(leaf.gameObject.activeSelf);
 		Assert.Equal(Find("GameStuff").transform, leaf.parent);
+
+		// Full-size leaves that reuse the small dark ones get their prefab's tint back.
+		foreach (Transform l in Leaves())
+			l.position = new Vector3(l.position.x, -4.1f, l.position.z);
+		Wait(10f);
+		List<tk2dSprite> big = Leaves().ConvertAll(l => l.GetComponent<tk2dSprite>()).FindAll(s => s.scale.x == 1f);
+		Assert.NotEmpty(big);
+		Assert.All(big, s => Assert.Equal(1f, s.color.r));
 	}
 
 	[Fact]

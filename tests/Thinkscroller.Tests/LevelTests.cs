@@ -28,6 +28,9 @@ public class LevelTests : LevelTest
 		Wait(1f);
 		float before = float.Parse(Text("Score"));
 		Touch("Lurch", "Meat");
+		// A bounce that touches it again before it bursts does not burst it twice.
+		Part("Lurch", "Meat");
+		Touch("Lurch", "Meat");
 		Wait(0.4f);
 		Assert.False(Find("Meat").activeInHierarchy);
 		Assert.Equal(5, Spawned("MeatChunk").Count);
@@ -176,6 +179,13 @@ public class LevelTests : LevelTest
 		Assert.True(ambience.isPlaying);
 		Wait(0.5f);
 		Assert.NotEqual(score, Text("Score"));
+
+		// Unpausing before time stops, a quarter second in, keeps it running.
+		Key(KeyCode.Escape);
+		Wait(0.1f);
+		Key(KeyCode.Escape);
+		Wait(0.5f);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

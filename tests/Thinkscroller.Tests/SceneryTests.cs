@@ -203,6 +203,14 @@ public class SceneryTests : SceneryTest
 		Assert.True(puff.activeSelf);
 		Wait(0.2f);
 		Assert.False(puff.activeSelf);
+
+		// The next appearance reuses it, and it goes back again.
+		Lurch lurch = Get<Lurch>("Lurch");
+		lurch.StartCoroutine(lurch.Appear());
+		Wait(0.3f);
+		Assert.True(puff.activeSelf);
+		Wait(1f);
+		Assert.False(puff.activeSelf);
 	}
 
 	[Fact]

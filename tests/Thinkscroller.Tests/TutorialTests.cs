@@ -38,7 +38,10 @@ public class TutorialTests : GameTest
 		Load("Tutorial");
 		Wait(0.5f);
 		Button("A");
-		Wait(0.9f);
+		Wait(0.3f);
+		// A second press before the page turns is not counted.
+		Key(KeyCode.Space);
+		Wait(0.58f);
 		Assert.Equal(PagePos[0], Scroll, 3);
 		Assert.Equal("15.0", Text("TutTime"));
 		Wait(0.6f);
