@@ -854,8 +854,8 @@ public class Control : MonoBehaviour {
     }
 
     /// <summary>
-    /// Stopping by name only affects coroutines started with a string, so this call applies only in
-    /// that case.
+    /// Stopping by name only affects coroutines started with a string, so CageDown starts
+    /// CloudsDown by name.
     /// </summary>
     public IEnumerator CloudsUp() {
         StopCoroutine("CloudsDown");

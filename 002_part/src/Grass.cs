@@ -32,8 +32,8 @@ public class Grass : MonoBehaviour {
 			_z -= 360f;
 		}
 		if (_z >= maxRot || _z <= minRot) {
-			// -speed * -1 equals speed, so hitting a limit leaves the speed unchanged.
-			speed = -speed * -1;
+			// Hitting a limit reverses the speed.
+			speed = -speed;
 		}
 		t.RotateAround(basePoint.position, new Vector3(0, 0, dir), speed * Time.deltaTime);
 	}
