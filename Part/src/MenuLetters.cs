@@ -23,8 +23,8 @@ public class MenuLetters : MonoBehaviour
 			speedX = speed2;
 		}
 		// Phase offset is up to π/2 radians, so start positions differ across a quarter cycle.
-		timingOffset = Random.value * 1.5707964f;
-		timingOffsetX = Random.value * 1.5707964f;
+		timingOffset = Random.value * (Mathf.PI / 2f);
+		timingOffsetX = Random.value * (Mathf.PI / 2f);
 	}
 
 	void Update ()
