@@ -177,7 +177,7 @@ public class Bloodsuckers : MonoBehaviour
 		// Shrinks 3 units per second, so a scale of 1 vanishes in about 0.33 s. It drifts toward
 		// the creature while keeping its own z.
 		while(lT.localScale.x > 0){
-			lT.localScale					=	Vector3.MoveTowards(lT.localScale, (new Vector3(0, 0, 0)), 3 * Time.deltaTime);
+			lT.localScale					=	Vector3.MoveTowards(lT.localScale, new Vector3(0, 0, 0), 3 * Time.deltaTime);
 			lT.position						=	Vector3.Lerp(lT.position, new Vector3(t.position.x, t.position.y, l.position.z), 5 * Time.deltaTime);
 			yield return null;
 		}

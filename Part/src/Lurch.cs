@@ -221,7 +221,7 @@ public class Lurch : MonoBehaviour
 		}
 		yield return new WaitForSeconds(0.2f);
 		// Alpha rises by 0.1 per frame, so the fade takes about ten frames.
-		while (lurkA.color.a < (1.0f))
+		while (lurkA.color.a < 1.0f)
 		{
 			lurkA.color = new Color(lurkA.color.r, lurkA.color.g, lurkA.color.b, lurkA.color.a + 0.1f);
 			spikeSprite.color = new Color(spikeSprite.color.r, spikeSprite.color.g, spikeSprite.color.b, spikeSprite.color.a + 0.1f);
@@ -430,8 +430,8 @@ public class Lurch : MonoBehaviour
 				_newSmallS.GetComponent<FadeSplats>().dontFade = true;
 			}
 		}
-		rSpl = (spl[Random.Range(0,spl.Length)]);
-		aud.clip = (rSpl);
+		rSpl = spl[Random.Range(0,spl.Length)];
+		aud.clip = rSpl;
 		aud.Play();
 		// Shrinks at 20 units per second, so a scale of 1 is gone in about 0.05 seconds.
 		while(t.localScale.x > 0.0f)
@@ -465,8 +465,8 @@ public class Lurch : MonoBehaviour
 		{
 			return;
 		}
-		AudioClip a = (cols[Random.Range(0,cols.Length)]);
-		childAud.clip = (a);
+		AudioClip a = cols[Random.Range(0,cols.Length)];
+		childAud.clip = a;
 		childAud.Play();
 	}
 
@@ -533,8 +533,8 @@ public class Lurch : MonoBehaviour
 			StartCoroutine(Surprise());
 			if(cTag == "mE")
 			{
-				rSpl = (spl[Random.Range(0,spl.Length)]);
-				aud.clip = (rSpl);
+				rSpl = spl[Random.Range(0,spl.Length)];
+				aud.clip = rSpl;
 				aud.Play();
 				// Keeps spinning the eyes for as long as the monster eye object is active.
 				while(c.gameObject.activeInHierarchy == true) //SPIN!

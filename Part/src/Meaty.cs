@@ -132,7 +132,7 @@ public class Meaty : MonoBehaviour
 
 		// The hitter may have been despawned during the wobble; HitMeat is only called while it is
 		// still active.
-		if (other.gameObject.activeInHierarchy)
-			other.gameObject.GetComponent <Lurch> ().HitMeat (t.position);
+		if (other.activeInHierarchy)
+			other.GetComponent <Lurch> ().HitMeat (t.position);
 	}
 }

@@ -58,7 +58,7 @@ public class Vortex : MonoBehaviour
 		bT.rigidbody.isKinematic = true;
 		aud.clip = vorOut;
 		aud.Play();
-		Rigidbody bTC = bT.transform.GetComponent<Rigidbody>();
+		Rigidbody bTC = bT.GetComponent<Rigidbody>();
 		bTC.isKinematic = true;
 		smokeOut.Play();
 		// The piece grows by 0.1 per frame until it reaches 0.8, so growing from zero takes about

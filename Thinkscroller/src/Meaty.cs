@@ -129,7 +129,7 @@ public class Meaty : MonoBehaviour
         moving = false;
 
         StartCoroutine(Meat());
-        if (other.gameObject.activeInHierarchy)
-            other.gameObject.GetComponent<Lurch>().HitMeat(t.position);
+        if (other.activeInHierarchy)
+            other.GetComponent<Lurch>().HitMeat(t.position);
     }
 }

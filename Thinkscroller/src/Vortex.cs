@@ -49,7 +49,7 @@ public class Vortex : MonoBehaviour {
 		bT.rigidbody.isKinematic = true;
 		aud.clip = vorOut;
 		aud.Play ();
-		Rigidbody bTC = bT.transform.GetComponent<Rigidbody>();
+		Rigidbody bTC = bT.GetComponent<Rigidbody>();
 		bTC.isKinematic = true;
 		smokeOut.Play ();
 		// Grows to 0.8 while kinematic so physics does not move the ball until it is full size.
