@@ -268,12 +268,12 @@ public class MainMenu : MonoBehaviour
 				float power = 1000.0f;
 				Vector3 explosionPos = ray.origin;
 				Collider[] colliders = Physics.OverlapSphere(explosionPos, radius);
-				foreach (Collider hit2 in colliders)
+				foreach (Collider nearby in colliders)
 				{
-					if (hit2.rigidbody)
+					if (nearby.rigidbody)
 					{
-						if(hit2.rigidbody.tag == "g")
-							hit2.rigidbody.AddExplosionForce(power, explosionPos, radius, 0.0f);
+						if(nearby.rigidbody.tag == "g")
+							nearby.rigidbody.AddExplosionForce(power, explosionPos, radius, 0.0f);
 					}
 				}
 			}

@@ -130,9 +130,9 @@ public class Monster : MonoBehaviour
 		// Exact compares on cam.aspect: 0.75 is 3:4, about 0.667 is 2:3, and 0.6 is split from its
 		// surrounding 0.5–0.62 range. Any other aspect keeps the scene position and leaves
 		// topPoint at 0.
-		float value = cam.aspect;
+		float aspect = cam.aspect;
 		
-		if (value == 0.75f) {
+		if (aspect == 0.75f) {
 			if (!endScreen)
 				if (!isTutorial) {
 					t.localPosition = new Vector3 (t.localPosition.x, -2.83f, t.localPosition.z);
@@ -151,7 +151,7 @@ public class Monster : MonoBehaviour
 				t.localPosition = new Vector3 (t.localPosition.x, -4.22f, t.localPosition.z);
 			}
 			
-		} else if (value > 0.66f && value < 0.67f) {
+		} else if (aspect > 0.66f && aspect < 0.67f) {
 			if (!endScreen)
 				if (!isTutorial) {
 					topPoint = -1.36f;
@@ -169,7 +169,7 @@ public class Monster : MonoBehaviour
 				t.localPosition = new Vector3 (t.localPosition.x, -4.6f, t.localPosition.z);
 			}
 			
-		} else if (value >= 0.5f && value < 0.62f && value != 0.6f) {
+		} else if (aspect >= 0.5f && aspect < 0.62f && aspect != 0.6f) {
 			if (!endScreen)
 				if (!isTutorial) {
 					t.localPosition = new Vector3 (t.localPosition.x, -3.5f, t.localPosition.z);
@@ -188,7 +188,7 @@ public class Monster : MonoBehaviour
 				t.localPosition = new Vector3 (t.localPosition.x, -4.57f, t.localPosition.z);
 			}
 			
-		} else if (value == 0.6f || (value >= 0.62f && value < 0.65f)) {
+		} else if (aspect == 0.6f || (aspect >= 0.62f && aspect < 0.65f)) {
 			if (!endScreen)
 				if (!isTutorial) {
 					t.localPosition = new Vector3 (t.localPosition.x, -3.25f, t.localPosition.z);
