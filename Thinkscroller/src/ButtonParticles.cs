@@ -4,10 +4,6 @@ using UnityEngine;
 	{
 		private ParticleSystem _p;
 		
-		public ButtonParticles ()
-		{
-		}
-
 		void OnDespawned ()
 		{
 			// The component is cached lazily because a pooled object may be despawned before it is

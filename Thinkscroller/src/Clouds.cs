@@ -7,10 +7,6 @@ public class Clouds : MonoBehaviour
 	private Transform t;
 	private float _speed;
 	
-	public Clouds ()
-	{
-	}
-	
 	// Use this for initialization
 	void Start () 
 	{
